@@ -76,13 +76,15 @@ namespace CompareAD.Tests
             Assert.Equal(new[] { "0B,00,22,8A,04,00,02,03,00,02,C2", "0B,00,22,8C,04,00,00,03,00,02,C2", "09,06,02,8C,04,00,00,00,A1", "0B,07,22,8C,04,00,8A,04,00,02,54", "07,0B,00,00,00,0F,21" }, commands);
             Assert.Equal("[0300] >= [0302]", this.step.Hint);
             // 開き直すと同じ設定が見え、キャンセルではコマンドが変わらない
+            // アサートはモーダルループの外で行う
+            object[] shown = null;
             Assert.Equal(DialogResult.Cancel, this.showDialog((dialog, fields, conditions) =>
             {
-                Assert.Equal(new decimal[] { 0x0300, 0x0302 }, fields.Select(f => f.Value));
-                Assert.Equal(">=", conditions.Text);
+                shown = new object[] { fields[0].Value, fields[1].Value, conditions.Text };
                 fields[0].Value = 0x0400;
                 dialog.CancelButton.PerformClick();
             }));
+            Assert.Equal(new object[] { (decimal)0x0300, (decimal)0x0302, ">=" }, shown);
             Assert.Equal(commands, this.step.ProgramCode);
         }
 
