@@ -318,6 +318,8 @@ namespace CompareAD
                     this.Hint = global::CompareAD.Properties.Resource.DescriptionText;
                 }
             }
+            // 閉じたダイアログを破棄する
+            dialog.Dispose();
             return result;
         }
         #endregion
