@@ -96,13 +96,13 @@ namespace CompareAD
                         // The address to read is taken from two bytes starting at offset 3 of the
                         // second stored command, so that command must be at least five bytes long.
                         var addr = ByteConverter.ByteArrayToInt(movAdCmd[3, 2]);
-                        var flag = this.runGetValue(addr, ref refData, ref adData);
+                        var flag = this.runGetValue(addr, ref adData, ref refData);
                         if (flag)
                         {
                             // Offset 5 of the compare command holds the rule code that runComp
                             // switches on.
                             var comData = comCmd[5];
-                            bool comResult = this.runComp(comData, refData, adData);
+                            bool comResult = this.runComp(comData, adData, refData);
                             moveTo = this.runJump(comResult);
                         }
                         else
