@@ -161,10 +161,10 @@ namespace CompareAD
         {
             SerialPort comport = (MyCanvas.DataPack as Rcb4).ComPort;
             byte[] ackData = new byte[0x05];
-            var idCmd = new ByteList();
+            var readAdCmd = new ByteList();
             // 代入アドレスの値を読み取る
-            idCmd.Bytes = Command.Move(Command.DeviceTypes.MEMORY, Command.DeviceTypes.READ, adAddr, 0x00, 0x00, 0x00, 0x02);
-            if (!Command.Synchronize(comport, idCmd.Bytes, ref ackData))
+            readAdCmd.Bytes = Command.Move(Command.DeviceTypes.MEMORY, Command.DeviceTypes.READ, adAddr, 0x00, 0x00, 0x00, 0x02);
+            if (!Command.Synchronize(comport, readAdCmd.Bytes, ref ackData))
             {
                 return false;
             }
@@ -173,11 +173,11 @@ namespace CompareAD
             adData = (short)ByteConverter.ByteArrayToInt(new byte[] { ackData[2], ackData[3] });
             // 参照アドレスの値を読み取る
             int refAdr = 0x048A;
-            var idCmd2 = new ByteList();
-            idCmd2.Bytes = Command.Move(Command.DeviceTypes.MEMORY, Command.DeviceTypes.READ, refAdr, 0x00, 0x00, 0x00, 0x02);
+            var readRefCmd = new ByteList();
+            readRefCmd.Bytes = Command.Move(Command.DeviceTypes.MEMORY, Command.DeviceTypes.READ, refAdr, 0x00, 0x00, 0x00, 0x02);
             // The same reply buffer is reused, so the first value must be copied out before this
             // second read overwrites it.
-            if (!Command.Synchronize(comport, idCmd2.Bytes, ref ackData))
+            if (!Command.Synchronize(comport, readRefCmd.Bytes, ref ackData))
             {
                 return false;
             }
@@ -189,7 +189,7 @@ namespace CompareAD
         /// </summary>
         private bool runComp(byte comp, short adData, short refData)
         {
-            bool a = false;
+            bool result = false;
             // Codes 0x05, 0x0A, 0x0F, 0x08, 0x0D and 0x04 map to ==, >, >=, <, <= and !=; any
             // other code, including 0x06, 0x07 and 0x09, yields false and so takes the "false"
             // path.
@@ -198,37 +198,37 @@ namespace CompareAD
                 case 0x05: // 参照アドレスとの比較
                     if (adData == refData)
                     {
-                        a = true;
+                        result = true;
                     }
                     break;
                 case 0x0A:
                     if (adData > refData)
                     {
-                        a = true;
+                        result = true;
                     }
                     break;
                 case 0x0F:
                     if (adData >= refData)
                     {
-                        a = true;
+                        result = true;
                     }
                     break;
                 case 0x08:
                     if (adData < refData)
                     {
-                        a = true;
+                        result = true;
                     }
                     break;
                 case 0x0D:
                     if (adData <= refData)
                     {
-                        a = true;
+                        result = true;
                     }
                     break;
                 case 0x04:
                     if (adData != refData)
                     {
-                        a = true;
+                        result = true;
                     }
                     break;
                 case 0x06:
@@ -238,7 +238,7 @@ namespace CompareAD
                 case 0x09:
                     return false;
             }
-            return a;
+            return result;
         }
         /// <summary>
         /// Jumpの引数から次のアクティビティーを決定する
