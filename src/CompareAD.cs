@@ -66,7 +66,7 @@ namespace CompareAD
             // Short pause so the "checked" highlight stays visible before the step runs.
             Thread.Sleep(100);
             // 次のアクティビティ
-            var moveTo = (ActivityBase)this;
+            ActivityBase moveTo = this;
             // Exactly five stored commands are required; with any other count nothing is sent and
             // this step is returned as the next one.
             if (this.ProgramCode.Count == 5)
@@ -256,7 +256,7 @@ namespace CompareAD
                 {
                     if (line.ConnectMode == Line.ConnectModes.CONDITIONAL)
                     {
-                        if (line.From == (ActivityBase)this)
+                        if (line.From == this)
                         {
                             activity = line.To;
                             break;
@@ -270,7 +270,7 @@ namespace CompareAD
                 {
                     if (line.ConnectMode == Line.ConnectModes.NOT_CONDITIONAL)
                     {
-                        if (line.From == (ActivityBase)this)
+                        if (line.From == this)
                         {
                             activity = line.To;
                             break;
