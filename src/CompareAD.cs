@@ -96,8 +96,7 @@ namespace CompareAD
                         // The address to read is taken from two bytes starting at offset 3 of the
                         // second stored command, so that command must be at least five bytes long.
                         var addr = ByteConverter.ByteArrayToInt(movAdCmd[3, 2]);
-                        var flag = this.runGetValue(addr, ref adData, ref refData);
-                        if (flag)
+                        if (this.runGetValue(addr, ref adData, ref refData))
                         {
                             // Offset 5 of the compare command holds the rule code that runComp
                             // switches on.
